@@ -6,7 +6,7 @@ using Microsoft.EntityFrameworkCore;
 
 namespace WellaTra;
 
-public class SqlDbContext : DbContext
+public class SqlDbContext : DbContext, ISqlDbContext
 {
     public string ConnString { get; set; } = null!;
     
@@ -319,4 +319,6 @@ public class SqlDbContext : DbContext
     public virtual DbSet<SecurityRoleClaim> SecurityRoleClaims { get; set; }
     public virtual DbSet<SecurityGroup> SecurityGroups { get; set; }
     public virtual DbSet<ExtInfoFile> ExtInfoFiles { get; set; }
+    public virtual DbSet<ApiImportField> ApiImportFields { get; set; } = null!;
+    public virtual DbSet<Tenants> Tenants { get; set; } = null!;
 }

@@ -134,6 +134,8 @@ namespace Brateria.Enterprise.External.Repository
             processToUpdate.ProcessTag3 = process.ProcessTag3;
             processToUpdate.ProcessTag4 = process.ProcessTag4;
             processToUpdate.ProcessTag5 = process.ProcessTag5;
+
+            await _sqlDbContext.SaveChangesAsync();
         }
 
         /// <summary>

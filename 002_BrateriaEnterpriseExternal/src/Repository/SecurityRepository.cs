@@ -63,7 +63,7 @@ namespace Brateria.Enterprise.External.Repository
 		/// </summary>
 		public async Task<int?> GetTenantByExternalIdAsync(string tenantId)
 		{
-			var tenant = await _sqlDbContext.Tenants.Where(p => p.TenantId == tenantId).Select(p => p.Id).FirstOrDefaultAsync();
+			var tenant = await _sqlDbContext.Tenants.Where(p => p.TenantId == tenantId).Select(p => (int?)p.Id).FirstOrDefaultAsync();
 			return tenant;
 		}
 	}
