@@ -26,13 +26,15 @@ public class ProcessJobTests
     [InlineData("json")]
     [InlineData("zip")]
     [InlineData("folder")]
+    [InlineData("none")]
     public async Task CreateProcess_ReadsTheMetadataAndWritesBatchJson(string metadataForm)
     {
         using var api = ApiFactory.Seeded();
         string filePath = api.WriteFile("API/in/doc.pdf", "%PDF");
         const string document = """{"Subject":"From metadata"}""";
-        string metaDataPath = metadataForm switch
+        string? metaDataPath = metadataForm switch
         {
+            "none" => null,
             "json" => api.WriteFile("API/in/meta.json", document),
             "folder" => Path.GetDirectoryName(api.WriteFile("API/in/meta/document.json", document))!,
             _ => Zip(api.WriteFile("API/in/document.json", document)),
@@ -56,7 +58,7 @@ public class ProcessJobTests
         Assert.Equal(process.ImportedObject!.Id, batch.ImportedObjectId);
         Assert.Equal(process.ImportedObject.Name, batch.AccountTempFolder);
         var child = Assert.Single(batch.Info!.Children);
-        Assert.Equal(("report.pdf", "From metadata", "Report"), (child.Name, child.Subject, child.UserFileName));
+        Assert.Equal(("report.pdf", metaDataPath == null ? null : "From metadata", "Report"), (child.Name, child.Subject, child.UserFileName));
     }
 
     private static string Zip(string documentJson)
@@ -224,6 +226,7 @@ public class ProcessJobTests
         { "", """{"process":{"projectId":1,"accountId":1,"workflowId":1,"dossierId":7,"filePath":"OUTSIDE","originalFileName":"x","userFileName":"x","tagDescription":"x"}}""", "FilePath" },
         { "reprocessing", """{"process":{"projectId":1,"accountId":1,"workflowId":1,"metaDataPath":"","pdfFilePath":"PDF"}}""", "MetaDataPath" },
         { "", """{"process":{"projectId":1,"accountId":2,"workflowId":1}}""", "AccountId" },
+        { "exporting", """{"process":{"projectId":1,"accountId":1,"workflowId":1,"virtualTenantId":"3fa85f64-5717-4562-b3fc-2c963f66afa7","fileName":"e.zip","partCount":1}}""", "DossierId" },
     };
 
     [Theory]

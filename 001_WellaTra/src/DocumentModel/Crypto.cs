@@ -16,12 +16,11 @@ public static class Crypto
     }
 
     /// <summary>
-    /// Takes the path of a document.json, or the JSON text itself (as read from a zip).
+    /// Takes the path of a document.json.
     /// </summary>
-    public static WorkflowDocument DeserializeWorkflowDocument(string pathOrJson)
+    public static WorkflowDocument DeserializeWorkflowDocument(string path)
     {
-        string json = pathOrJson.TrimStart().StartsWith('{') ? pathOrJson : File.ReadAllText(pathOrJson);
-        return JsonSerializer.Deserialize<WorkflowDocument>(json, Options)!;
+        return JsonSerializer.Deserialize<WorkflowDocument>(File.ReadAllText(path), Options)!;
     }
 }
 

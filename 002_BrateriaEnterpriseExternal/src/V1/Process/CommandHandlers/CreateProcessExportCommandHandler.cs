@@ -48,8 +48,7 @@ namespace Brateria.Enterprise.External.V1.Process.CommandHandlers
                     throw new RequiredPropertyIsNullException(nameof(request.Process));
                 }
 
-                // The order of these checks sets which missing field is reported first. DossierId
-                // is not among them, so it is only read further down.
+                // The order of these checks sets which missing field is reported first.
                 if (!request.Process.WorkflowId.HasValue)
                 {
                     throw new RequiredPropertyIsNullException(nameof(request.Process.WorkflowId));
@@ -63,6 +62,11 @@ namespace Brateria.Enterprise.External.V1.Process.CommandHandlers
                 if (!request.Process.ProjectId.HasValue)
                 {
                     throw new RequiredPropertyIsNullException(nameof(request.Process.ProjectId));
+                }
+
+                if (!request.Process.DossierId.HasValue)
+                {
+                    throw new RequiredPropertyIsNullException(nameof(request.Process.DossierId));
                 }
 
                 if (!request.Process.VirtualTenantId.HasValue)
@@ -107,9 +111,7 @@ namespace Brateria.Enterprise.External.V1.Process.CommandHandlers
                         ExceptionMessages.AccountAndFlowMustHaveSameProject));
                 }
 
-                // These discards force the values. DossierId.Value throws
-                // InvalidOperationException when DossierId is null, and that is not turned into a
-                // RequiredPropertyIsNullException.
+                // These discards force the values, which the checks above have made sure of.
                 _ = request.Process.DossierId.Value;
                 _ = request.Process.FileName;
                 _ = request.Process.PartCount.Value;

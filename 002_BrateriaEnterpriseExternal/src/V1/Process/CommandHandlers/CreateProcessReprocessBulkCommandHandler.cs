@@ -77,9 +77,8 @@ namespace Brateria.Enterprise.External.V1.Process.CommandHandlers
                 throw new RequiredPropertyIsNullException(nameof(request.Process.AccountId));
             }
 
-            // An empty Documents list gets past this check. It fails later at
-            // createdProcessIds[0], after the empty transaction has already committed.
-            if (request.Process.Documents == null)
+            // An empty Documents list is refused here too, before any transaction starts.
+            if (request.Process.Documents == null || request.Process.Documents.Count == 0)
             {
                 throw new RequiredPropertyIsNullException(nameof(request.Process.Documents));
             }

@@ -132,7 +132,7 @@ public class DocProcessCreator : IDocProcessCreator
         var attachments = new List<Medium> { new(req.FilePath) };
         var wfd = new WorkflowDocument(req.OriginalFileName + Path.GetExtension(req.FilePath), attachments[0]);
 
-        // UserFileName is set only when metadata was loaded; without metadata it stays unset.
+        wfd.UserFileName = req.UserFileName;
         if (wf != null) {
             wfd.DocumentId = wf.DocumentId;
             wfd.PropAuthor = wf.PropAuthor;
@@ -150,7 +150,6 @@ public class DocProcessCreator : IDocProcessCreator
             wfd.ExtractionResults = wf.ExtractionResults;
             wfd.OriginType = wf.OriginType;
             wfd.Subject = wf.Subject;
-            wfd.UserFileName = req.UserFileName;
             wfd.ParentDocumentId = wf.ParentDocumentId;
         }
 
@@ -211,10 +210,15 @@ public class DocProcessCreator : IDocProcessCreator
         // The first entry named document.json in any folder of the archive is used.
         var entry = archive.Entries.FirstOrDefault(e => e.Name.Equals("document.json", StringComparison.OrdinalIgnoreCase));
         if (entry != null) {
-            using var stream = entry.Open();
-            using var reader = new StreamReader(stream);
-            var content = reader.ReadToEnd();
-            return Crypto.DeserializeWorkflowDocument(content);
+            // The helper reads a file, so the entry is extracted to a temporary one first.
+            var tempFile = Path.GetTempFileName();
+            try {
+                entry.ExtractToFile(tempFile, true);
+                return Crypto.DeserializeWorkflowDocument(tempFile);
+            }
+            finally {
+                File.Delete(tempFile);
+            }
         }
 
         // A .zip without document.json fails the request instead of silently dropping the
@@ -421,6 +425,7 @@ public class DocProcessCreator : IDocProcessCreator
                 tempFileName += "." + partNumber.ToString("D3");
             }
 
+            using (downloadResult.FileContent)
             using (var outputStream = new FileStream(tempFileName, FileMode.Create, FileAccess.Write, FileShare.None)) {
                 await downloadResult.FileContent.CopyToAsync(outputStream);
             }
