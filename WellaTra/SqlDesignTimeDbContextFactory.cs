@@ -11,11 +11,11 @@ namespace WellaTra
     {
         public SqlDbContext CreateDbContext(string[] args)
         {
-            DbContextOptionsBuilder<SqlDbContext> b = new DbContextOptionsBuilder<SqlDbContext>();
+            DbContextOptionsBuilder<SqlDbContext> optionsBuilder = new DbContextOptionsBuilder<SqlDbContext>();
             // Args are ignored; always targets the local SQLEXPRESS instance with Windows sign-in.
-            b.UseSqlServer(
+            optionsBuilder.UseSqlServer(
                 "Data Source=localhost\\SQLEXPRESS; Initial Catalog=BrateriaInternal50; Integrated Security=True;Encrypt=False;TrustServerCertificate=Yes;");
-            return new SqlDbContext(b.Options);
+            return new SqlDbContext(optionsBuilder.Options);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Brateria.Enterprise.External.Repository
 		Task<SecurityUser> CreateUserAsync(SecurityUser user);
 		Task<SecurityUser> GetUserByIdWithRolesAsync(string id, string tenantId);
 		Task<List<SecurityRoleClaim>> GetRoleClaimsByIdAsync(int roleId);
-		Task<SecurityGroup> GetSecurityGroupByIdAndTenantAsync(string groupdId, string tenantId);
+		Task<SecurityGroup> GetSecurityGroupByIdAndTenantAsync(string groupId, string tenantId);
 		Task<int?> GetTenantByExternalIdAsync(string tenantId);
 	}
 }

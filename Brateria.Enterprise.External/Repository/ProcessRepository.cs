@@ -26,9 +26,9 @@ namespace Brateria.Enterprise.External.Repository
 		readonly ISqlDbContext _sqlDbContext;
 		private readonly ITimestampProvider _timestampProvider;
 
-		public ProcessRepository(ISqlDbContext articleDbContext, ITimestampProvider timestampProvider)
+		public ProcessRepository(ISqlDbContext sqlDbContext, ITimestampProvider timestampProvider)
 		{
-			_sqlDbContext = articleDbContext;
+			_sqlDbContext = sqlDbContext;
 			_timestampProvider = timestampProvider;
 		}
 
@@ -37,9 +37,9 @@ namespace Brateria.Enterprise.External.Repository
 		/// </summary>
 		public async Task<IEnumerable<Process>> GetAllProcesses()
 		{
-			var standards = await _sqlDbContext.Processes.ToListAsync();
+			var processes = await _sqlDbContext.Processes.ToListAsync();
 
-			return standards;
+			return processes;
 		}
 
 		/// <summary>

@@ -15,7 +15,7 @@ public class ExternalApiService : IExternalApiService
         _httpClient = httpClient;
     }
 
-    public async Task<GetExportDownloadPartResult> DownloadExportPartAsync(int partNumber, int dossierId, string fileName, bool IsPartialZip, Guid virtualTenantId)
+    public async Task<GetExportDownloadPartResult> DownloadExportPartAsync(int partNumber, int dossierId, string fileName, bool isPartialZip, Guid virtualTenantId)
     {
 
         // Build the endpoint URL with query parameters
@@ -23,7 +23,7 @@ public class ExternalApiService : IExternalApiService
         {
             DossierId = dossierId,
             FileName = fileName,
-            PartId = IsPartialZip ? partNumber.ToString("D3") : null,
+            PartId = isPartialZip ? partNumber.ToString("D3") : null,
             VirtualTenantId = virtualTenantId
         };
 

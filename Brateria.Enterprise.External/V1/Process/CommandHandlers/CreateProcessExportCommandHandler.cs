@@ -116,18 +116,17 @@ namespace Brateria.Enterprise.External.V1.Process.CommandHandlers
                 _ = request.Process.FileName;
                 _ = request.Process.PartCount.Value;
 
-                string apiFolder = account.Project.WorkingFolder;
+                string workingFolder = account.Project.WorkingFolder;
                 // The doc process is built under the project's working folder, in its "API"
                 // subfolder.
-                string objectPath = Path.Combine(apiFolder, "API");
+                string apiImportFolder = Path.Combine(workingFolder, "API");
 
-                CECommon.Interfaces.IDocumentProcess docProcess = await _docProcessCreator.CreateDocProcessExportAsync(request.Process, account.AccountGuid, workflow.ObjectGuid, objectPath);
+                CECommon.Interfaces.IDocumentProcess docProcess = await _docProcessCreator.CreateDocProcessExportAsync(request.Process, account.AccountGuid, workflow.ObjectGuid, apiImportFolder);
 
                 string batchJson = "batch.json";
 
-                // objectPath is reused here and now points at batch.json inside the import folder
-                // the doc process chose, not at the "API" folder.
-                objectPath = Path.Combine(docProcess.ApiImportFolder, batchJson);
+                // The batch file lies in the import folder that the doc process chose.
+                string objectPath = Path.Combine(docProcess.ApiImportFolder, batchJson);
 
                 CECommon.Structures.Process process = await _processCreator.CreateAsync(request.Process);
 

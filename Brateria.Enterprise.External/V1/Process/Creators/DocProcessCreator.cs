@@ -114,7 +114,7 @@ public class DocProcessCreator : IDocProcessCreator
             }
             else if (Path.GetExtension(req.MetaDataPath).Equals(".zip", StringComparison.OrdinalIgnoreCase)) {
                 // hier een keer een zip met een document.json
-                wf = LoadWorkflowDocumentFromZipAsync(req.MetaDataPath);
+                wf = LoadWorkflowDocumentFromZip(req.MetaDataPath);
             }
             else if (Directory.Exists(req.MetaDataPath)) {
                 wf = Crypto.DeserializeWorkflowDocument(Path.Combine(req.MetaDataPath, "document.json"));
@@ -202,7 +202,7 @@ public class DocProcessCreator : IDocProcessCreator
         }
     }
 
-    private WorkflowDocument LoadWorkflowDocumentFromZipAsync(string path)
+    private WorkflowDocument LoadWorkflowDocumentFromZip(string path)
     {
         using var zipStream = new FileStream(path, FileMode.Open, FileAccess.Read);
         using var archive = new ZipArchive(zipStream, ZipArchiveMode.Read);
