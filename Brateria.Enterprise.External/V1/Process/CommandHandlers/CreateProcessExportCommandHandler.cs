@@ -111,11 +111,6 @@ namespace Brateria.Enterprise.External.V1.Process.CommandHandlers
                         ExceptionMessages.AccountAndFlowMustHaveSameProject));
                 }
 
-                // These discards force the values, which the checks above have made sure of.
-                _ = request.Process.DossierId.Value;
-                _ = request.Process.FileName;
-                _ = request.Process.PartCount.Value;
-
                 string workingFolder = account.Project.WorkingFolder;
                 // The doc process is built under the project's working folder, in its "API"
                 // subfolder.
@@ -123,10 +118,8 @@ namespace Brateria.Enterprise.External.V1.Process.CommandHandlers
 
                 CECommon.Interfaces.IDocumentProcess docProcess = await _docProcessCreator.CreateDocProcessExportAsync(request.Process, account.AccountGuid, workflow.ObjectGuid, apiImportFolder);
 
-                string batchJson = "batch.json";
-
                 // The batch file lies in the import folder that the doc process chose.
-                string objectPath = Path.Combine(docProcess.ApiImportFolder, batchJson);
+                string objectPath = Path.Combine(docProcess.ApiImportFolder, "batch.json");
 
                 CECommon.Structures.Process process = await _processCreator.CreateAsync(request.Process);
 

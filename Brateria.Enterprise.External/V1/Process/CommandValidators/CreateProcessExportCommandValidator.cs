@@ -1,9 +1,6 @@
 using FluentValidation;
 using Brateria.Enterprise.External.Contracts.V1.Process.Command;
 using Brateria.Enterprise.External.Contracts.V1.Process.Dto;
-using CreateProcessRequestDtoValidator = Brateria.Enterprise.External.V1.Process.CommandValidators.CreateProcessRequestDtoValidator;
-using CreateProcessReprocessRequestDtoValidator = Brateria.Enterprise.External.V1.Process.CommandValidators.CreateProcessReprocessRequestDtoValidator;
-using CreateProcessExportRequestDtoValidator = Brateria.Enterprise.External.V1.Process.CommandValidators.CreateProcessExportRequestDtoValidator;
 
 namespace Brateria.Enterprise.External.V1.Process.CommandValidators
 {

@@ -26,6 +26,6 @@ internal class CreateProcessExportRequestDtoValidator : AbstractValidator<Create
         RuleFor(request => request.FileName).NotEmpty();
         // PartCount must be given and lie from 1 to 100 inclusive; NotNull only adds a check if
         // the property is nullable, and a value of 0 or 101 fails.
-        RuleFor(request => request.PartCount).NotNull().InclusiveBetween(1, 100);
+        RuleFor(request => request.PartCount).NotNull().InclusiveBetween(DossierManagerExportLimits.MinPartCount, DossierManagerExportLimits.MaxPartCount);
     }
 }

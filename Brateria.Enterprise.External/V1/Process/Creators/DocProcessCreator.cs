@@ -276,7 +276,7 @@ public class DocProcessCreator : IDocProcessCreator
             TenantIdExternal = req.VirtualTenantId.ToString(),
             IsSkipAllBeforeValidation = true,
             TransactionIdExternal = req.TransactionId,
-            OldDocumentStateExternal = (int)req.OldState.Value
+            OldDocumentStateExternal = req.OldState.Value
         };
 
         docProcess.GenerateWorkingFolder(workingFolder, Guid.NewGuid().ToString(), "0");
@@ -315,7 +315,7 @@ public class DocProcessCreator : IDocProcessCreator
         fixedDocProcess.ProcessNameExternal = req.DossierName;
         fixedDocProcess.TenantIdExternal = req.VirtualTenantId.ToString();
         fixedDocProcess.IsSkipAllBeforeValidation = true;
-        fixedDocProcess.OldDocumentStateExternal = (int)req.OldState.Value;
+        fixedDocProcess.OldDocumentStateExternal = req.OldState.Value;
 
         // This assumes the stored process has at least one attachment with at least one medium;
         // only that first medium is redirected to the new PDF and metadata folder.
